@@ -63,6 +63,11 @@ namespace SwipeLine
 
         private void OnLoginAttempted(FBResult _result)
         {
+            if (FB.IsLoggedIn)
+            {
+                MenuHandler mainMenu = GameObject.Find("Menu").GetComponent<MenuHandler>();
+                mainMenu.OnFacebookLogin();
+            }
         }
 
         private void LogCallback(FBResult response)

@@ -53,6 +53,7 @@ namespace SwipeLine
             }
 
             AndriodInput();
+            EditorInput();
         }
 
         /// <summary>

@@ -32,6 +32,8 @@ namespace SwipeLine {
         private MenuHandler _menuHandler;
         [SerializeField]
         private PlatformHandler _platformHandler;
+        [SerializeField]
+        private string _internetCheckURL = "http://google.com";
 
         private PlayerHandler _playerHandler;
         private FacebookSL _facebook;
@@ -134,7 +136,7 @@ namespace SwipeLine {
             if (!FB.IsLoggedIn) {
                 // Blocking web request on the main thread; the game stalls until it returns or
                 // fails.
-                if (DoesHaveInternet("http://google.com")) {
+                if (DoesHaveInternet(_internetCheckURL)) {
                     // When the SDK is not ready, this press only starts initialisation; the user
                     // must press again to log in.
                     if (FB.IsInitialized)
@@ -186,7 +188,7 @@ namespace SwipeLine {
             CreateInstances();
 
             // Skipped in dev builds, so login and share will initialise on demand instead.
-            if (DoesHaveInternet("http://google.com") && !_isDev) {
+            if (DoesHaveInternet(_internetCheckURL) && !_isDev) {
                 HandleInits();
             }
 
