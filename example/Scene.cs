@@ -78,9 +78,9 @@ namespace Example
 
             // Prefabs sit under an object that is never activated, so they stay out of play. Singles
             // can be jumped, longs are too wide for a jump, and Air spans the runner's path on both
-            // sides of the line.
+            // sides of the line, thin enough that an obstacle beside it is touched a step earlier.
             GameObject assets = Make("Prefabs");
-            prefabs = new[] { ("TopS", 0.3f, 0.3f), ("BotS", 0.3f, 0.3f), ("TopL", 2.5f, 0.3f), ("BotL", 2.5f, 0.3f), ("Air", 0.1f, 4f) }
+            prefabs = new[] { ("TopS", 0.3f, 0.3f), ("BotS", 0.3f, 0.3f), ("TopL", 2.5f, 0.3f), ("BotL", 2.5f, 0.3f), ("Air", 0.02f, 4f) }
                 .Select(o => Box(Make(o.Item1, assets, o.Item1), o.Item2, o.Item3, true, Vector3.zero).gameObject).ToArray();
             GameObject particle = Make("DeathParticle", assets);
             particle.AddComponent<ParticleSystem>().duration = 1f;
