@@ -100,12 +100,13 @@ public class JobTests : GameTest
     {
         Play();
         scene.player.SetActive(false);
-        Do("wait 5");
+        Do("wait 7");
 
+        // The first two have each passed x -15 once.
         float[] xs = scene.platforms.Select(p => p.position.x).OrderBy(x => x).ToArray();
-        Assert.True(scene.platforms[0].position.x > 10f);
-        Assert.Equal(10f, xs[1] - xs[0], 1);
-        Assert.Equal(10f, xs[2] - xs[1], 1);
+        Assert.True(scene.platforms[1].position.x > 10f);
+        Assert.InRange(xs[1] - xs[0], 9.9f, 10.01f);
+        Assert.InRange(xs[2] - xs[1], 9.9f, 10.01f);
     }
 
     [Fact]

@@ -43,17 +43,29 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void ABatchIsSpawnedOncePerFiveUnitsOfScroll()
+    public void ABatchOfTheNextFiveColumnsIsSpawnedOncePerFiveUnitsOfScroll()
     {
         Start();
         LevelGenerator generator = new LevelGenerator(scene.obstacles, scene.prefabs, scene.pool);
         generator.Reset();
+        byte[,] codes = (byte[,])typeof(LevelGenerator).GetField("_obsMap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(generator);
+        string[] tags = { "Air", "TopS", "BotS", "TopL", "BotL" };
 
         int SpawnedAt(float _x)
         {
+            int before = scene.obstacles.childCount;
             scene.obstacles.position = new Vector3(_x, 0f, 2f);
             generator.LocalFixedUpdate();
-            return scene.obstacles.childCount;
+            int after = scene.obstacles.childCount;
+
+            if (after > before)
+            {
+                // Child i comes from column i / 2, row i % 2.
+                Assert.Equal(Enumerable.Range(before, 10).Select(i => tags[codes[i / 2, i % 2]]).OrderBy(t => t),
+                    Enumerable.Range(before, after - before).Select(i => scene.obstacles.GetChild(i).gameObject.tag).OrderBy(t => t));
+            }
+
+            return after;
         }
 
         Assert.Equal(10, SpawnedAt(0f));
