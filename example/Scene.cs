@@ -225,7 +225,7 @@ namespace Example
         /// <summary>
         /// Sets serialized fields by name and value pairs, as Unity's loader does.
         /// </summary>
-        private static void Set(object _target, params object[] _pairs)
+        public static void Set(object _target, params object[] _pairs)
         {
             for (int i = 0; i < _pairs.Length; i += 2)
             {

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -63,9 +62,6 @@ public abstract class GameTest : IDisposable
 
         Assert.True(_condition());
     }
-
-    protected static void SetField(object _target, string _name, object _value) =>
-        _target.GetType().GetField(_name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(_target, _value);
 
     public void Dispose()
     {

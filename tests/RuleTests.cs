@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Reflection;
+using Example;
 using SwipeLine;
 using UnityEngine;
 using Xunit;
@@ -128,7 +129,7 @@ public class RuleTests : GameTest
         Start();
         Assert.Equal(new[] { false, false, false, false, false, true, false }, Enumerable.Range(0, 7).Select(_ => scene.main.CheckAdDisplay()));
 
-        SetField(scene.main, "_isDev", true);
+        Scene.Set(scene.main, "_isDev", true);
         Assert.DoesNotContain(true, Enumerable.Range(0, 12).Select(_ => scene.main.CheckAdDisplay()));
 
         Play(false);
@@ -170,7 +171,7 @@ public class RuleTests : GameTest
         Do("wait 3.6", "login");
         Assert.False(FB.IsInitialized);
 
-        SetField(scene.main, "_internetCheckURL", Example.Program.InternetCheckURL(true));
+        Scene.Set(scene.main, "_internetCheckURL", Program.InternetCheckURL(true));
         Do("login");
         Assert.True(FB.IsInitialized);
         Assert.False(scene.shareIcon.gameObject.activeSelf);
