@@ -207,7 +207,7 @@ namespace SwipeLine
                     }
                     else
                     {
-                        _obsMap[_x, 0] = 2;
+                        _obsMap[_x, 1] = 2;
                     }
                 }
                 else if (YHasOpposite(_x, _y))
@@ -400,14 +400,13 @@ namespace SwipeLine
         {
             if (_pHandler.air.Count == 0)
             {
-                // A new air piece spawns at y 0, but a pooled one is placed at y -0.216.
                 GameObject movingObstical = Object.Instantiate(_allObsticals[4], new Vector3(9f, 0f, 2f), Quaternion.identity) as GameObject;
                 movingObstical.transform.SetParent(_obsTrans);
             }
             else
             {
                 _pHandler.air[0].parent = null;
-                _pHandler.air[0].transform.position = new Vector3(9f, -0.216f, 2f);
+                _pHandler.air[0].transform.position = new Vector3(9f, 0f, 2f);
                 _pHandler.air[0].SetParent(_obsTrans);
                 _pHandler.air.RemoveAt(0);
             }
