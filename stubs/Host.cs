@@ -37,6 +37,7 @@ namespace UnityEngine
             Physics2D.Clear();
             time = _fixedTime = 0;
             Time.timeScale = 1f;
+            Time.smoothDeltaTime = 0f;
             Input.touches = new Touch[0];
             Input.keysDown.Clear();
             FB.IsInitialized = FB.IsLoggedIn = false;
@@ -44,12 +45,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Advances one frame of 1/60 s: the fixed steps that are due, then Update, then the
-        /// coroutines whose wait is over; the input fed for this frame is cleared after it.
+        /// Advances one frame of 1/60 s, or of _seconds: the fixed steps that are due, then Update,
+        /// then the coroutines whose wait is over; the input fed for this frame is cleared after it.
         /// </summary>
-        public static void Frame()
+        public static void Frame(double _seconds = _frame)
         {
-            time += Time.timeScale * _frame;
+            time += Time.timeScale * _seconds;
+            Time.smoothDeltaTime += ((float)(Time.timeScale * _seconds) - Time.smoothDeltaTime) * 0.2f;
             Time.deltaTime = (float)_fixedStep;
 
             while (_fixedTime + _fixedStep <= time + _slack)
@@ -59,7 +61,7 @@ namespace UnityEngine
                 Physics2D.Step((float)_fixedStep);
             }
 
-            Time.deltaTime = (float)(Time.timeScale * _frame);
+            Time.deltaTime = (float)(Time.timeScale * _seconds);
             Broadcast("Update");
 
             foreach (var routine in _routines.Where(r => r.wake <= time + _slack).ToList())

@@ -293,6 +293,11 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
 
         public static float deltaTime { get; internal set; }
+
+        /// <summary>
+        /// The frames' scaled time, smoothed; unlike deltaTime it is not the fixed step in FixedUpdate.
+        /// </summary>
+        public static float smoothDeltaTime { get; internal set; }
     }
 
     public static class Mathf

@@ -19,7 +19,7 @@ namespace SwipeLine
         {
             // At 25 fps or below speed doubles from 3.75 to 7.5 units per second, so slow devices
             // move obstacles faster.
-            if (1f / Time.deltaTime <= 25f)
+            if (1f / Time.smoothDeltaTime <= 25f)
             {
                 _speed = -7.5f;
             }

@@ -26,7 +26,7 @@ namespace SwipeLine
         {
             // Same frame-rate speed switch as ObstacleHandler, so platforms and obstacles keep the
             // same pace.
-            if (1f / Time.deltaTime <= 25f)
+            if (1f / Time.smoothDeltaTime <= 25f)
             {
                 _speed = -7.5f;
             }
