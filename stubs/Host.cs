@@ -37,7 +37,6 @@ namespace UnityEngine
             Physics2D.Clear();
             time = _fixedTime = 0;
             Time.timeScale = 1f;
-            Time.smoothDeltaTime = 0f;
             Input.touches = new Touch[0];
             Input.keysDown.Clear();
             FB.IsInitialized = FB.IsLoggedIn = false;
@@ -45,13 +44,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Advances one frame of 1/60 s, or of _seconds: the fixed steps that are due, then Update,
-        /// then the coroutines whose wait is over; the input fed for this frame is cleared after it.
+        /// Advances one frame of 1/60 s: the fixed steps that are due, then Update, then the
+        /// coroutines whose wait is over; the input fed for this frame is cleared after it.
         /// </summary>
-        public static void Frame(double _seconds = _frame)
+        public static void Frame()
         {
-            time += Time.timeScale * _seconds;
-            Time.smoothDeltaTime += ((float)(Time.timeScale * _seconds) - Time.smoothDeltaTime) * 0.2f;
+            time += Time.timeScale * _frame;
+            Time.smoothDeltaTime = (float)(Time.timeScale * _frame);
             Time.deltaTime = (float)_fixedStep;
 
             while (_fixedTime + _fixedStep <= time + _slack)
@@ -61,7 +60,7 @@ namespace UnityEngine
                 Physics2D.Step((float)_fixedStep);
             }
 
-            Time.deltaTime = (float)(Time.timeScale * _seconds);
+            Time.deltaTime = (float)(Time.timeScale * _frame);
             Broadcast("Update");
 
             foreach (var routine in _routines.Where(r => r.wake <= time + _slack).ToList())

@@ -295,7 +295,8 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
 
         /// <summary>
-        /// The frames' scaled time, smoothed; unlike deltaTime it is not the fixed step in FixedUpdate.
+        /// The frames' scaled time, smoothed; in FixedUpdate too. Every frame here lasts 1/60 s, so
+        /// smoothing leaves it as it is.
         /// </summary>
         public static float smoothDeltaTime { get; internal set; }
     }

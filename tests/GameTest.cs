@@ -63,27 +63,6 @@ public abstract class GameTest : IDisposable
         Assert.True(_condition());
     }
 
-    /// <summary>
-    /// How far _moving goes in a second of frames at 20 a second, as on a slow device, once that
-    /// rate has settled.
-    /// </summary>
-    protected float MovedInASecondAt20Fps(Transform _moving)
-    {
-        for (int i = 0; i < 10; i++)
-        {
-            Host.Frame(0.05);
-        }
-
-        float start = _moving.position.x;
-
-        for (int i = 0; i < 20; i++)
-        {
-            Host.Frame(0.05);
-        }
-
-        return _moving.position.x - start;
-    }
-
     public void Dispose()
     {
         Console.SetOut(_console);

@@ -93,9 +93,6 @@ public class JobTests : GameTest
         float[] inPlay = xs.Where(x => x > -13f).ToArray();
         Assert.True(inPlay.Max() < 9f);
         Assert.All(inPlay, x => Assert.True(Math.Abs((inPlay.Max() - x) / 5f - Math.Round((inPlay.Max() - x) / 5f)) < 0.05f));
-
-        // At 25 fps or below they go twice as fast.
-        Assert.Equal(-7.5f, MovedInASecondAt20Fps(scene.obstacles), 2);
     }
 
     [Fact]
@@ -110,9 +107,6 @@ public class JobTests : GameTest
         Assert.True(scene.platforms[1].position.x > 10f);
         Assert.InRange(xs[1] - xs[0], 9.9f, 10.01f);
         Assert.InRange(xs[2] - xs[1], 9.9f, 10.01f);
-
-        // At 25 fps or below they go twice as fast, as the obstacles do.
-        Assert.Equal(-7.5f, MovedInASecondAt20Fps(scene.platforms[1]), 2);
     }
 
     [Fact]

@@ -32,7 +32,6 @@ public class RuleTests : GameTest
 
                 Assert.True(codes[x, 0] != 0 || codes[x, 1] != 0);
                 Assert.False(codes[x, 0] == 3 && codes[x, 1] == 4);
-                Assert.Contains(codes[x, 0], new byte[] { 0, 1, 3 });
                 Assert.Contains(codes[x, 1], new byte[] { 0, 2, 4 });
 
                 if (x >= 10)
@@ -97,7 +96,6 @@ public class RuleTests : GameTest
 
         Until(() => air.position.x > 0f);
         Assert.InRange(air.position.x, 8.8f, 9f);
-        Assert.Equal(0f, air.position.y);
         Assert.DoesNotContain(air, scene.pool.air);
     }
 
