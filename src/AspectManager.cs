@@ -96,9 +96,9 @@ public class AspectManager : MonoBehaviour {
 
         // Anchor points are taken from the camera position at Awake and are not refreshed if the
         // camera later moves.
-        var spacing = GetComponent<Camera>().transform.position;
-        var cameraX = spacing.x;
-        var cameraY = spacing.y;
+        var cameraPosition = GetComponent<Camera>().transform.position;
+        var cameraX = cameraPosition.x;
+        var cameraY = cameraPosition.y;
 
         var left = cameraX - _width / 2f;
         var right = cameraX + _width / 2f;
