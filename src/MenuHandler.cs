@@ -119,7 +119,7 @@ public class MenuHandler : MonoBehaviour
     {
         if (_state)
         {
-            StartCoroutine(WaitOneSec());
+            StartCoroutine(WaitBeforeEndGame());
         }
         else
         {
@@ -133,10 +133,10 @@ public class MenuHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Waits 1.2 seconds despite the name, shows an advert if enabled, then opens the end panel
-    /// even if no advert was ready.
+    /// Waits 1.2 seconds, shows an advert if enabled, then opens the end panel even if no
+    /// advert was ready.
     /// </summary>
-    private IEnumerator WaitOneSec()
+    private IEnumerator WaitBeforeEndGame()
     {
         yield return new WaitForSeconds(1.2f);
 
