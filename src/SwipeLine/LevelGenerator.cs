@@ -76,7 +76,7 @@ namespace SwipeLine
         {
             byte oppoY = _y == 0 ? (byte)1 : (byte)0;
 
-            if (_obsMap[_x, oppoY] != (byte)0)
+            if (_obsMap[_x, oppoY] != 0)
             {
                 return true;
             }
@@ -116,24 +116,24 @@ namespace SwipeLine
                 {
                     if (_isLong)
                     {
-                        if (_obsMap[_x - xOff, _y] != (byte)3 && _y == 0)
+                        if (_obsMap[_x - xOff, _y] != 3 && _y == 0)
                         {
                             return false;
                         }
 
-                        if (_obsMap[_x - xOff, _y] != (byte)4 && _y == 1)
+                        if (_obsMap[_x - xOff, _y] != 4 && _y == 1)
                         {
                             return false;
                         }
                     }
                     else
                     {
-                        if (_obsMap[_x - xOff, _y] != (byte)1 && _y == 0)
+                        if (_obsMap[_x - xOff, _y] != 1 && _y == 0)
                         {
                             return false;
                         }
 
-                        if (_obsMap[_x - xOff, _y] != (byte)2 && _y == 1)
+                        if (_obsMap[_x - xOff, _y] != 2 && _y == 1)
                         {
                             return false;
                         }

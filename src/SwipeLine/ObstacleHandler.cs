@@ -31,7 +31,7 @@ namespace SwipeLine
 
         public void LocalUpdate()
         {
-            _obstacles.Translate((_speed) * Time.deltaTime, 0f, 0f);
+            _obstacles.Translate(_speed * Time.deltaTime, 0f, 0f);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace SwipeLine
                     _lastPos = _platforms[i];
                 }
 
-                _platforms[i].Translate((_speed) * Time.deltaTime, 0f, 0f);
+                _platforms[i].Translate(_speed * Time.deltaTime, 0f, 0f);
             }
         }
 
